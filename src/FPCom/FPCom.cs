@@ -9,7 +9,7 @@ namespace EvlaLor
 {
     [Guid("A59FC973-E40A-4405-A583-7E4EE520CF1E")]
     [ClassInterface(ClassInterfaceType.AutoDispatch)]  
-    public class FPCom : FPComInterface
+    public partial class FPCom : FPComInterface
     {
         public int tb_mdb2xml(string mdb, string outxml)
         {

@@ -5,9 +5,7 @@ using System.Runtime.InteropServices;
 
 namespace EvlaLor
 {
-    [Guid("A59FC973-E40A-4405-A583-7E4EE520CF1E")]
-    [ClassInterface(ClassInterfaceType.AutoDispatch)]
-    public class FPCom : FPComInterface
+    public partial class FPCom : FPComInterface
     {
         /// <summary>
         /// 导XML文件中的数据到MDB中(添加Insert)

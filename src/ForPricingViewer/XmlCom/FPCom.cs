@@ -8,11 +8,6 @@ using System.Globalization;
 
 namespace EvlaLor
 {
-    public interface FPComInterface
-    {
-        int zb_mdb2xml_1(string mdb, string outxml);
-    }
-
     public partial class FPCom : FPComInterface
     {
         public int zb_mdb2xml_1(string mdb, string outxml)
