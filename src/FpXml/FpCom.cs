@@ -96,11 +96,11 @@ namespace EvlaLor
                         {
                             if (strTable[i] == "ResUsageItem")
                             {
-                                strSql = strSql + "i" + FieldNames[s].ToString() + ",";
+                                strSql = strSql + QuoteName("i" + FieldNames[s].ToString()) + ",";
                             }
                             else
                             {
-                                strSql = strSql + FieldNames[s].ToString() + ",";
+                                strSql = strSql + QuoteName(FieldNames[s].ToString()) + ",";
                             }
                         }
 
@@ -186,13 +186,13 @@ namespace EvlaLor
                             {
                                 if (dt.Rows[j][FieldNames[f].ToString()].ToString() == "")//去除''中空值部分
                                 {
-                                    if (str.IndexOf(FieldNames[f].ToString() + ",") >= 0)
+                                    if (str.IndexOf(QuoteName(FieldNames[f].ToString()) + ",") >= 0)
                                     {
-                                        str = str.Replace(FieldNames[f].ToString() + ",", "");
+                                        str = str.Replace(QuoteName(FieldNames[f].ToString()) + ",", "");
                                     }
                                     else
                                     {
-                                        str = str.Replace("," + FieldNames[f].ToString(), "");
+                                        str = str.Replace("," + QuoteName(FieldNames[f].ToString()), "");
                                     }
                                 }
                                 else
