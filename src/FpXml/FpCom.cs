@@ -352,7 +352,14 @@ namespace EvlaLor
                                 string fk = "";
                                 if (dt.Rows[j].GetParentRow("ResUsageTable_ResUsageItem")["BQItem_Id"].ToString() == "")
                                 {
-                                    fk = dt.Rows[j].GetParentRow("ResUsageTable_ResUsageItem").GetParentRow("MeasureItem2_ResUsageTable").GetParentRow("MeasureTitle_MeasureItem2").GetParentRow("MeasureTable_MeasureTitle")["JobList_Id"].ToString();
+                                    try
+                                    {
+                                        fk = dt.Rows[j].GetParentRow("ResUsageTable_ResUsageItem").GetParentRow("MeasureItem2_ResUsageTable").GetParentRow("MeasureTitle_MeasureItem2").GetParentRow("MeasureTable_MeasureTitle")["JobList_Id"].ToString();
+                                    }
+                                    catch (Exception ex)
+                                    {
+                                        fk = dt.Rows[j].GetParentRow("ResUsageTable_ResUsageItem").GetParentRow("MeasureItem2_ResUsageTable").GetParentRow("MeasureTable_MeasureItem2")["JobList_Id"].ToString();
+                                    }
                                 }
                                 else
                                 {

@@ -443,8 +443,16 @@ namespace EvlaLor
                                 string UsageItemList_Id = "";
                                 if (tb.Rows[rr].GetParentRow("ResUsageTable_ResUsageItem")["BQItem_Id"].ToString() == "")
                                 {
-                                    UsageItemList_Id = tb.Rows[rr].GetParentRow("ResUsageTable_ResUsageItem").GetParentRow("MeasureItem2_ResUsageTable").GetParentRow("MeasureTitle_MeasureItem2").GetParentRow("MeasureTable_MeasureTitle")["JobList_Id"].ToString();
+                                    try
+                                    {
+                                        UsageItemList_Id = tb.Rows[rr].GetParentRow("ResUsageTable_ResUsageItem").GetParentRow("MeasureItem2_ResUsageTable").GetParentRow("MeasureTitle_MeasureItem2").GetParentRow("MeasureTable_MeasureTitle")["JobList_Id"].ToString();
 
+                                    }
+                                    catch (Exception)
+                                    {
+                                        UsageItemList_Id = tb.Rows[rr].GetParentRow("ResUsageTable_ResUsageItem").GetParentRow("MeasureItem2_ResUsageTable").GetParentRow("MeasureTable_MeasureItem2")["JobList_Id"].ToString();
+
+                                    }
                                 }
                                 else
                                 {
