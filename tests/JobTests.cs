@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Xml.Linq;
 using Xunit;
@@ -50,74 +51,56 @@ namespace EvlaLor.Tests
         [Fact]
         public void zb_mdb2xml_exports_a_tender_file()
         {
-            using (TestDatabase db = new TestDatabase())
-            {
-                db.SeedBill();
-                FPComInterface com = new FPCom();
-                Assert.Equal(1, com.zb_mdb2xml(db.Mdb, db.OutXml));
-                AssertBill(XDocument.Load(db.OutXml), "TendereeInfo", "Tenderee", "合肥市教育局");
-            }
+            AssertBillExport((com, mdb, xml) => com.zb_mdb2xml(mdb, xml), "TendereeInfo", "Tenderee", "合肥市教育局");
         }
 
         [Fact]
         public void tb_mdb2xml_exports_a_bid_file()
         {
-            using (TestDatabase db = new TestDatabase())
-            {
-                db.SeedBill();
-                FPComInterface com = new FPCom();
-                Assert.Equal(1, com.tb_mdb2xml(db.Mdb, db.OutXml));
-                AssertBill(XDocument.Load(db.OutXml), "TenderInfo", "Tenderer", "安徽建工集团");
-            }
+            AssertBillExport((com, mdb, xml) => com.tb_mdb2xml(mdb, xml), "TenderInfo", "Tenderer", "安徽建工集团");
         }
 
         [Fact]
         public void zb_mdb2xml_1_exports_a_tender_file()
         {
-            using (TestDatabase db = new TestDatabase())
-            {
-                db.SeedBill();
-                FPComInterface com = new FPCom();
-                Assert.Equal(1, com.zb_mdb2xml_1(db.Mdb, db.OutXml));
-                AssertBill(XDocument.Load(db.OutXml), "TendereeInfo", "Tenderee", "合肥市教育局");
-            }
+            AssertBillExport((com, mdb, xml) => com.zb_mdb2xml_1(mdb, xml), "TendereeInfo", "Tenderee", "合肥市教育局");
         }
 
         [Fact]
         public void tb_mdb2xml_1_exports_a_bid_file()
         {
+            AssertBillExport((com, mdb, xml) => com.tb_mdb2xml_1(mdb, xml), "TenderInfo", "Tenderer", "安徽建工集团");
+        }
+
+        /// <summary>Exports TestDatabase.SeedBill through FPComInterface on a real FPCom and checks the file written.</summary>
+        private static void AssertBillExport(Func<FPComInterface, string, string, int> export, string info, string attribute, string value)
+        {
             using (TestDatabase db = new TestDatabase())
             {
                 db.SeedBill();
-                FPComInterface com = new FPCom();
-                Assert.Equal(1, com.tb_mdb2xml_1(db.Mdb, db.OutXml));
-                AssertBill(XDocument.Load(db.OutXml), "TenderInfo", "Tenderer", "安徽建工集团");
+                Assert.Equal(1, export(new FPCom(), db.Mdb, db.OutXml));
+                XDocument xml = XDocument.Load(db.OutXml);
+                XElement project = xml.Root;
+                Assert.Equal("ConstructProject", project.Name.LocalName);
+                Assert.Equal("ZB-2026-017", (string)project.Attribute("Code"));
+                Assert.Equal(value, (string)project.Element(info).Attribute(attribute));
+                Assert.Equal("教学楼土建", (string)project.Element("JobList").Attribute("Name"));
+                Assert.Equal("412.60", (string)project.Element("JobList").Element("BQTable").Element("BQTitle").Element("BQItem").Attribute("Rate"));
+                List<string> expected = new List<string>
+                {
+                    "JobList 01/BQItem 010101001001",
+                    "JobList 01/BQItem 010101001001/NormItem 1-1",
+                    "JobList 01/BQItem 010101001001/ResUsageItem R001",
+                    "JobList 01/BQItem 010103001001",
+                    "JobList 01/BQTitle 0103",
+                    "JobList 01/BQTitle 0103/BQItem 010302001001",
+                    "JobList 01/MeasureItem2 2",
+                    "JobList 01/ResourceItem 00001",
+                    "JobList 01/ResourceItem 04001",
+                    "JobList 01/ResourceItem 05001",
+                };
+                Assert.Equal(expected, TestDatabase.Placement(xml));
             }
-        }
-
-        /// <summary>The file written from TestDatabase.SeedBill.</summary>
-        private static void AssertBill(XDocument xml, string info, string attribute, string value)
-        {
-            XElement project = xml.Root;
-            Assert.Equal("ConstructProject", project.Name.LocalName);
-            Assert.Equal("ZB-2026-017", (string)project.Attribute("Code"));
-            Assert.Equal(value, (string)project.Element(info).Attribute(attribute));
-            Assert.Equal("教学楼土建", (string)project.Element("JobList").Attribute("Name"));
-            Assert.Equal("412.60", (string)project.Element("JobList").Element("BQTable").Element("BQTitle").Element("BQItem").Attribute("Rate"));
-            List<string> expected = new List<string>
-            {
-                "JobList 01/BQItem 010101001001",
-                "JobList 01/BQItem 010101001001/NormItem 1-1",
-                "JobList 01/BQItem 010101001001/ResUsageItem R001",
-                "JobList 01/BQItem 010103001001",
-                "JobList 01/BQTitle 0103",
-                "JobList 01/BQTitle 0103/BQItem 010302001001",
-                "JobList 01/MeasureItem2 2",
-                "JobList 01/ResourceItem 00001",
-                "JobList 01/ResourceItem 04001",
-                "JobList 01/ResourceItem 05001",
-            };
-            Assert.Equal(expected, TestDatabase.Placement(xml));
         }
     }
 }
