@@ -74,9 +74,8 @@ INSERT INTO ResourceItem (ResourceID, Code, Name, Quantity, MainMaterialFlag, gc
 
         public void Execute(string sql)
         {
-            using (SqliteConnection connection = new SqliteConnection("Data Source=" + Mdb + ";Pooling=False"))
+            using (SqliteConnection connection = Open())
             {
-                connection.Open();
                 SqliteCommand command = connection.CreateCommand();
                 command.CommandText = sql;
                 command.ExecuteNonQuery();
@@ -87,9 +86,8 @@ INSERT INTO ResourceItem (ResourceID, Code, Name, Quantity, MainMaterialFlag, gc
         public List<string> Column(string sql)
         {
             List<string> values = new List<string>();
-            using (SqliteConnection connection = new SqliteConnection("Data Source=" + Mdb + ";Pooling=False"))
+            using (SqliteConnection connection = Open())
             {
-                connection.Open();
                 SqliteCommand command = connection.CreateCommand();
                 command.CommandText = sql;
                 using (SqliteDataReader reader = command.ExecuteReader())
@@ -123,6 +121,13 @@ INSERT INTO ResourceItem (ResourceID, Code, Name, Quantity, MainMaterialFlag, gc
         private static string Key(XElement element)
         {
             return (string)element.Attribute("Code") ?? (string)element.Attribute("OrdCode") ?? (string)element.Attribute("ResourceID") ?? (string)element.Attribute("JobNo");
+        }
+
+        private SqliteConnection Open()
+        {
+            SqliteConnection connection = new SqliteConnection("Data Source=" + Mdb + ";Pooling=False");
+            connection.Open();
+            return connection;
         }
 
         public void Dispose()
