@@ -9,17 +9,18 @@ namespace EvlaLor.Tests
     public class ExportRuleTests
     {
         [Theory]
-        [InlineData("zb_mdb2xml", "1,101,10101,102,2")]
-        [InlineData("tb_mdb2xml", "1,101,10101,102,2")]
-        [InlineData("zb_mdb2xml_1", "1,1/101,1/101/10101,1/102,2")]
-        [InlineData("tb_mdb2xml_1", "1,1/101,1/101/10101,1/102,2")]
+        [InlineData("zb_mdb2xml", "1,101,10101,102,10201,2,201")]
+        [InlineData("tb_mdb2xml", "1,101,10101,102,10201,2,201")]
+        [InlineData("zb_mdb2xml_1", "1,1/101,1/101/10101,1/102,1/102/10201,2,2/201")]
+        [InlineData("tb_mdb2xml_1", "1,1/101,1/101/10101,1/102,1/102/10201,2,2/201")]
         public void LawfeeAndTaxItems_nest_by_CostKind_in_the_1_exports_only(string export, string expected)
         {
             using (TestDatabase db = new TestDatabase())
             {
                 db.Execute(@"INSERT INTO JobList (JobNo, gc) VALUES ('01', '0');
 INSERT INTO LawfeeAndTaxItem (OrdCode, Name, CostKind, gc) VALUES ('1', '规费', '1', '0'), ('1.1', '工程排污费', '101', '0'),
-  ('1.1.1', '排污费', '10101', '0'), ('1.2', '社会保障费', '102', '0'), ('2', '税金', '2', '0');");
+  ('1.1.1', '排污费', '10101', '0'), ('1.2', '社会保障费', '102', '0'), ('1.2.1', '养老保险', '10201', '0'),
+  ('2', '税金', '2', '0'), ('2.1', '营业税', '201', '0');");
                 Assert.Equal(1, TestDatabase.Call(export, db.Mdb, db.OutXml));
                 var kinds = XDocument.Load(db.OutXml).Descendants("LawfeeAndTaxItem")
                     .Select(item => string.Join("/", item.AncestorsAndSelf("LawfeeAndTaxItem").Reverse().Select(e => (string)e.Attribute("CostKind"))));

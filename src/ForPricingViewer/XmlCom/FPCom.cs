@@ -228,7 +228,7 @@ namespace EvlaLor
                 {
                     if (previous.Length != 2 && previous.Length > 1)
                     {
-                        xml.Append("</LawfeeAndTaxItem>");
+                        xml.Append(previous.Length == 5 ? "</LawfeeAndTaxItem></LawfeeAndTaxItem>" : "</LawfeeAndTaxItem>");
                     }
                     xml.Append("<LawfeeAndTaxItem ");
                     AppendAttributes(xml, item, "OrdCode", "Name", "CostBase", "CostRate", "Total", "CostKind");
@@ -249,6 +249,11 @@ namespace EvlaLor
                     xml.Append("<LawfeeAndTaxItem ");
                     AppendAttributes(xml, item, "OrdCode", "Name", "CostBase", "CostRate", "Total", "CostKind");
                     xml.Append("/>");
+                }
+
+                if (n == fees.Rows.Count - 1 && (kind.Length == 3 || kind.Length == 5))
+                {
+                    xml.Append(kind.Length == 5 ? "</LawfeeAndTaxItem></LawfeeAndTaxItem>" : "</LawfeeAndTaxItem>");
                 }
             }
             xml.Append("</LawfeeAndTaxTable>");

@@ -170,6 +170,10 @@ namespace EvlaLor
 								if ((s3.Length!=2)&&(s3.Length>1))
 								{
 									sbXML.Append("</LawfeeAndTaxItem>");
+									if (s3.Length==5)
+									{
+										sbXML.Append("</LawfeeAndTaxItem>");
+									}
 								}
 							
 								sbXML.Append("<LawfeeAndTaxItem ");
@@ -221,6 +225,16 @@ namespace EvlaLor
 								sbXML.Append("Total=\"" + BaseClass.BaseCom.Filter(dsLawfeeAndTaxItem.Tables[0].Rows[_k2]["Total"].ToString()) + "\" ");
 								sbXML.Append("CostKind=\"" + BaseClass.BaseCom.Filter(dsLawfeeAndTaxItem.Tables[0].Rows[_k2]["CostKind"].ToString()) + "\" ");	
 								sbXML.Append("/>");
+							}
+
+							//最后一行：关闭仍未关闭的上级
+							if ((_k2==(dsLawfeeAndTaxItem.Tables[0].Rows.Count-1))&&((s1.Length==3)||(s1.Length==5)))
+							{
+								sbXML.Append("</LawfeeAndTaxItem>");
+								if (s1.Length==5)
+								{
+									sbXML.Append("</LawfeeAndTaxItem>");
+								}
 							}
 						}
 
