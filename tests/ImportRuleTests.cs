@@ -63,6 +63,19 @@ namespace EvlaLor.Tests
             }
         }
 
+        [Theory]
+        [InlineData("zb_xml2mdb", "tender.xml")]
+        [InlineData("tb_xml2mdb", "bid.xml")]
+        public void A_ResUsageItem_with_an_empty_Usage_is_stored_with_iUsage_null(string import, string file)
+        {
+            using (TestDatabase db = new TestDatabase())
+            {
+                string xml = db.DataWith(file, "ResourceID=\"R001\" Usage=\"0.032\"", "ResourceID=\"R001\" Usage=\"\"");
+                Assert.Equal(1, TestDatabase.Call(import, db.Mdb, xml));
+                Assert.Equal(new[] { "R001 0 010101001001 null" }, db.Column("select iResourceID||' '||gc||' '||qdbm||' '||ifnull(iUsage, 'null') from ResUsageItem where iResourceID = 'R001'"));
+            }
+        }
+
         [Fact]
         public void tb_xml2mdb_drops_only_the_empty_Rate_column()
         {

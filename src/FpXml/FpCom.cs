@@ -186,13 +186,14 @@ namespace EvlaLor
                             {
                                 if (dt.Rows[j][FieldNames[f].ToString()].ToString() == "")//去除''中空值部分
                                 {
-                                    if (str.IndexOf(QuoteName(FieldNames[f].ToString()) + ",") >= 0)
+                                    string column = QuoteName((strTable[i] == "ResUsageItem" ? "i" : "") + FieldNames[f].ToString());
+                                    if (str.IndexOf(column + ",") >= 0)
                                     {
-                                        str = str.Replace(QuoteName(FieldNames[f].ToString()) + ",", "");
+                                        str = str.Replace(column + ",", "");
                                     }
                                     else
                                     {
-                                        str = str.Replace("," + QuoteName(FieldNames[f].ToString()), "");
+                                        str = str.Replace("," + column, "");
                                     }
                                 }
                                 else

@@ -262,15 +262,16 @@ namespace EvlaLor
 
                                 if (tb.Rows[rr][alist[rt].ToString()].ToString() == "")
                                 {
-                                    if (sql2.IndexOf("," + QuoteName(alist[rt].ToString())) >= 0)
+                                    string column = QuoteName((tabnames[i] == "ResUsageItem" ? "i" : "") + alist[rt].ToString());
+                                    if (sql2.IndexOf("," + column) >= 0)
                                     {
-                                        sql2 = sql2.Replace("," + QuoteName(alist[rt].ToString()), "");
+                                        sql2 = sql2.Replace("," + column, "");
                                     }
                                     else
                                     {
-                                        if (sql2.IndexOf("," + QuoteName(alist[rt].ToString())) >= 0)
+                                        if (sql2.IndexOf("," + column) >= 0)
                                         {
-                                            sql2 = sql2.Replace("," + QuoteName(alist[rt].ToString()), "");
+                                            sql2 = sql2.Replace("," + column, "");
                                         }
                                         else
                                         {
