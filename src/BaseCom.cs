@@ -36,7 +36,7 @@ namespace BaseClass
                     conn.Close();
                 }
             }
-            catch (DataException error)
+            catch (Exception error)
             {
                 if (conn.State == ConnectionState.Open)
                 {

@@ -620,7 +620,10 @@ namespace EvlaLor
                     values[i] = sql3[i].ToString();
                 }
 
-                BaseCom.ExcSql(values, mdb);
+                if (BaseCom.ExcSql(values, mdb) != "ok")
+                {
+                    return 0;
+                }
 
                 return 1;
             }
