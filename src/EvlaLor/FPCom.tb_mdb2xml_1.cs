@@ -183,7 +183,7 @@ namespace EvlaLor
 								sbXML.Append("CostRate=\"" + BaseClass.BaseCom.Filter(dsLawfeeAndTaxItem.Tables[0].Rows[_k2]["CostRate"].ToString()) + "\" ");
 								sbXML.Append("Total=\"" + BaseClass.BaseCom.Filter(dsLawfeeAndTaxItem.Tables[0].Rows[_k2]["Total"].ToString()) + "\" ");
 								sbXML.Append("CostKind=\"" + BaseClass.BaseCom.Filter(dsLawfeeAndTaxItem.Tables[0].Rows[_k2]["CostKind"].ToString()) + "\" ");
-								if ((s2.Length==3)&&(s2.Substring(0,1).ToString()==s1))
+								if ((s2.Length==3)&&(s2.Substring(0,1)==s1))
 								{
 									sbXML.Append(">");
 								}
@@ -206,7 +206,7 @@ namespace EvlaLor
 								sbXML.Append("CostRate=\"" + BaseClass.BaseCom.Filter(dsLawfeeAndTaxItem.Tables[0].Rows[_k2]["CostRate"].ToString()) + "\" ");
 								sbXML.Append("Total=\"" + BaseClass.BaseCom.Filter(dsLawfeeAndTaxItem.Tables[0].Rows[_k2]["Total"].ToString()) + "\" ");
 								sbXML.Append("CostKind=\"" + BaseClass.BaseCom.Filter(dsLawfeeAndTaxItem.Tables[0].Rows[_k2]["CostKind"].ToString()) + "\" ");						
-								if ((s2.Length==5)&&(s2.Substring(0,3).ToString()==s1))
+								if ((s2.Length==5)&&(s2.Substring(0,3)==s1))
 								{
 									sbXML.Append(">");
 								}
@@ -360,7 +360,7 @@ namespace EvlaLor
 							sbXML.Append("Remark=\"" + BaseClass.BaseCom.Filter(dsBQTitle.Tables[0].Rows[_k3]["Remark"].ToString()) + "\" ");						
 							sbXML.Append(">");
 
-							sSQL="select * from BQItem where gc='" + gc +  "' and btid='" + btid + "'  order by id";;
+							sSQL="select * from BQItem where gc='" + gc +  "' and btid='" + btid + "'  order by id";
 							dsBQItem.Clear();
 
 							BaseClass.BaseCom.GetDataSet(sSQL,out dsBQItem,mdb);
@@ -725,7 +725,7 @@ namespace EvlaLor
 							sbXML.Append("CostKind=\"" + BaseClass.BaseCom.Filter(dsOtherTitle.Tables[0].Rows[_k5]["CostKind"].ToString()) + "\" ");			
 							sbXML.Append(">");
 
-							sSQL="select * from OtherItem where gc='" + gc +  "' and btid='" + btid + "'  order by id";;
+							sSQL="select * from OtherItem where gc='" + gc +  "' and btid='" + btid + "'  order by id";
 							dsOtherItem.Clear();
 
 							BaseClass.BaseCom.GetDataSet(sSQL,out dsOtherItem,mdb);

@@ -65,8 +65,7 @@ namespace EvlaLor
             {
 
                 DataSet ds = new DataSet();
-                string xmlfile = xml;
-                ds.ReadXml(xmlfile);
+                ds.ReadXml(xml);
                 for (int i = 0; i < strTable.Length; i++)
                 {
                     DataTable dt;
@@ -273,7 +272,7 @@ namespace EvlaLor
 
                                         break;
                                     }
-                                    catch (Exception ex)
+                                    catch (Exception)
                                     {
                                         if (counts1 >= 4)
                                         {
@@ -324,7 +323,7 @@ namespace EvlaLor
                                     {
                                         fk = dt.Rows[j].GetParentRow("NormTable_NormItem").GetParentRow("MeasureItem2_NormTable").GetParentRow("MeasureTitle_MeasureItem2").GetParentRow("MeasureTable_MeasureTitle")["JobList_Id"].ToString();
                                     }
-                                    catch (Exception ex)
+                                    catch (Exception)
                                     {
                                         fk = dt.Rows[j].GetParentRow("NormTable_NormItem").GetParentRow("MeasureItem2_NormTable").GetParentRow("MeasureTable_MeasureItem2")["JobList_Id"].ToString();
                                     }
@@ -337,7 +336,7 @@ namespace EvlaLor
                                     {
                                         fk = dt.Rows[j].GetParentRow("NormTable_NormItem").GetParentRow("BQItem_NormTable").GetParentRow("BQTitle_BQItem").GetParentRow("BQTable_BQTitle")["JobList_Id"].ToString();
                                     }
-                                    catch (Exception ex)
+                                    catch (Exception)
                                     {
                                         fk = dt.Rows[j].GetParentRow("NormTable_NormItem").GetParentRow("BQItem_NormTable").GetParentRow("BQTable_BQItem")["JobList_Id"].ToString();
                                     }
@@ -357,7 +356,7 @@ namespace EvlaLor
                                     {
                                         fk = dt.Rows[j].GetParentRow("ResUsageTable_ResUsageItem").GetParentRow("MeasureItem2_ResUsageTable").GetParentRow("MeasureTitle_MeasureItem2").GetParentRow("MeasureTable_MeasureTitle")["JobList_Id"].ToString();
                                     }
-                                    catch (Exception ex)
+                                    catch (Exception)
                                     {
                                         fk = dt.Rows[j].GetParentRow("ResUsageTable_ResUsageItem").GetParentRow("MeasureItem2_ResUsageTable").GetParentRow("MeasureTable_MeasureItem2")["JobList_Id"].ToString();
                                     }
@@ -368,7 +367,7 @@ namespace EvlaLor
                                     {
                                         fk = dt.Rows[j].GetParentRow("ResUsageTable_ResUsageItem").GetParentRow("BQItem_ResUsageTable").GetParentRow("BQTitle_BQItem").GetParentRow("BQTable_BQTitle")["JobList_Id"].ToString();
                                     }
-                                    catch (Exception ex)
+                                    catch (Exception)
                                     {
                                         fk = dt.Rows[j].GetParentRow("ResUsageTable_ResUsageItem").GetParentRow("BQItem_ResUsageTable").GetParentRow("BQTable_BQItem")["JobList_Id"].ToString();
                                     }
@@ -520,7 +519,7 @@ namespace EvlaLor
                 }
 
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 return 0;
             }

@@ -17,8 +17,7 @@ namespace EvlaLor
             try
             {
                 DataSet ds = new DataSet();
-                string fileName = xml;
-                ds.ReadXml(fileName);
+                ds.ReadXml(xml);
                 string[] tabnames = new string[]{
                     "ConstructProject",
                     "TendereeInfo",
