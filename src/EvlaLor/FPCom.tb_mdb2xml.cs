@@ -13,7 +13,7 @@ namespace EvlaLor
     {
         public int tb_mdb2xml(string mdb, string outxml)
         {
-            int i = 0;
+            int result = 0;
             System.Data.OleDb.OleDbConnection cnnDB;
             cnnDB = new System.Data.OleDb.OleDbConnection("Provider=Microsoft.Jet.OLEDB.4.0;Data source=" + mdb);
             try
@@ -727,19 +727,19 @@ namespace EvlaLor
 
 
                 
-                i = 1;
+                result = 1;
 
             }
             catch (Exception)
             {
-                i = 0;
+                result = 0;
 
             }
             finally
             {
                 cnnDB.Close();
             }
-            return i;
+            return result;
         }
     }
 }

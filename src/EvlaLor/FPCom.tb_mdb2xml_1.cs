@@ -16,7 +16,7 @@ namespace EvlaLor
 
 		public int tb_mdb2xml_1(string mdb,string outxml)
 		{
-			int iFalg=0;
+			int result=0;
 			OleDbConnection myOleDbConnection = new OleDbConnection("Provider=Microsoft.Jet.OLEDB.4.0;Data source=" + mdb);
 			try
 			{
@@ -904,18 +904,18 @@ namespace EvlaLor
 				doc.LoadXml(sbXML.ToString());
 				doc.Save(outxml);
 
-				iFalg=1;
+				result=1;
 			}
 			catch (Exception)
 			{
-				iFalg=0;
+				result=0;
 			}
 			finally
 			{
 				myOleDbConnection.Close();
 			}
 
-			return iFalg;
+			return result;
 		}
 		
 	}

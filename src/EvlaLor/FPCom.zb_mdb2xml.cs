@@ -13,7 +13,7 @@ namespace EvlaLor
     {
         public int zb_mdb2xml(string mdb, string outxml)
         {
-            int iret;
+            int result;
             OleDbConnection conn = new OleDbConnection("Provider=Microsoft.Jet.OLEDB.4.0;Data source=" + mdb);
             StringBuilder xml;
             string sqlstr, gc;
@@ -646,17 +646,17 @@ namespace EvlaLor
                 xd = new System.Xml.XmlDocument();
                 xd.LoadXml(xml.ToString());
                 xd.Save(outxml);
-                iret = 1;
+                result = 1;
             }
             catch (System.Exception)
             {
-                iret = 0;
+                result = 0;
             }
             finally
             {
                 conn.Close();
             }
-            return iret;
+            return result;
         }
     }
 }
