@@ -143,34 +143,34 @@ namespace EvlaLor
 						//循环规费、税金			
 						for(int _k2=0;_k2<dsLawfeeAndTaxItem.Tables[0].Rows.Count;_k2++)
 						{			
-							string s1=BaseClass.BaseCom.Filter(dsLawfeeAndTaxItem.Tables[0].Rows[_k2]["CostKind"].ToString());
-							string s2="";
-							string s3="";
+							string kind=BaseClass.BaseCom.Filter(dsLawfeeAndTaxItem.Tables[0].Rows[_k2]["CostKind"].ToString());
+							string next="";
+							string previous="";
 			
 							if (_k2<(dsLawfeeAndTaxItem.Tables[0].Rows.Count-1))
 							{
-								s2=BaseClass.BaseCom.Filter(dsLawfeeAndTaxItem.Tables[0].Rows[_k2+1]["CostKind"].ToString());
+								next=BaseClass.BaseCom.Filter(dsLawfeeAndTaxItem.Tables[0].Rows[_k2+1]["CostKind"].ToString());
 							}
 							else
 							{
-								s2="no";
+								next="no";
 							}
 
 							if (_k2>0)
 							{
-								s3=BaseClass.BaseCom.Filter(dsLawfeeAndTaxItem.Tables[0].Rows[_k2-1]["CostKind"].ToString());
+								previous=BaseClass.BaseCom.Filter(dsLawfeeAndTaxItem.Tables[0].Rows[_k2-1]["CostKind"].ToString());
 							}
 							else
 							{
-								s3="no";
+								previous="no";
 							}
 
-							if (s1.Length==1)
+							if (kind.Length==1)
 							{
-								if ((s3.Length!=2)&&(s3.Length>1))
+								if ((previous.Length!=2)&&(previous.Length>1))
 								{
 									sbXML.Append("</LawfeeAndTaxItem>");
-									if (s3.Length==5)
+									if (previous.Length==5)
 									{
 										sbXML.Append("</LawfeeAndTaxItem>");
 									}
@@ -183,7 +183,7 @@ namespace EvlaLor
 								sbXML.Append("CostRate=\"" + BaseClass.BaseCom.Filter(dsLawfeeAndTaxItem.Tables[0].Rows[_k2]["CostRate"].ToString()) + "\" ");
 								sbXML.Append("Total=\"" + BaseClass.BaseCom.Filter(dsLawfeeAndTaxItem.Tables[0].Rows[_k2]["Total"].ToString()) + "\" ");
 								sbXML.Append("CostKind=\"" + BaseClass.BaseCom.Filter(dsLawfeeAndTaxItem.Tables[0].Rows[_k2]["CostKind"].ToString()) + "\" ");
-								if ((s2.Length==3)&&(s2.Substring(0,1)==s1))
+								if ((next.Length==3)&&(next.Substring(0,1)==kind))
 								{
 									sbXML.Append(">");
 								}
@@ -192,9 +192,9 @@ namespace EvlaLor
 									sbXML.Append("/>");
 								}
 							}
-							else if (s1.Length==3)
+							else if (kind.Length==3)
 							{
-								if ((s3.Length!=2)&&(s3.Length>3))
+								if ((previous.Length!=2)&&(previous.Length>3))
 								{
 									sbXML.Append("</LawfeeAndTaxItem>");
 								}
@@ -206,7 +206,7 @@ namespace EvlaLor
 								sbXML.Append("CostRate=\"" + BaseClass.BaseCom.Filter(dsLawfeeAndTaxItem.Tables[0].Rows[_k2]["CostRate"].ToString()) + "\" ");
 								sbXML.Append("Total=\"" + BaseClass.BaseCom.Filter(dsLawfeeAndTaxItem.Tables[0].Rows[_k2]["Total"].ToString()) + "\" ");
 								sbXML.Append("CostKind=\"" + BaseClass.BaseCom.Filter(dsLawfeeAndTaxItem.Tables[0].Rows[_k2]["CostKind"].ToString()) + "\" ");						
-								if ((s2.Length==5)&&(s2.Substring(0,3)==s1))
+								if ((next.Length==5)&&(next.Substring(0,3)==kind))
 								{
 									sbXML.Append(">");
 								}
@@ -215,7 +215,7 @@ namespace EvlaLor
 									sbXML.Append("/>");
 								}
 							}
-							else if (s1.Length==5)
+							else if (kind.Length==5)
 							{
 								sbXML.Append("<LawfeeAndTaxItem ");
 								sbXML.Append("OrdCode=\"" + BaseClass.BaseCom.Filter(dsLawfeeAndTaxItem.Tables[0].Rows[_k2]["OrdCode"].ToString()) + "\" ");
@@ -228,10 +228,10 @@ namespace EvlaLor
 							}
 
 							//最后一行：关闭仍未关闭的上级
-							if ((_k2==(dsLawfeeAndTaxItem.Tables[0].Rows.Count-1))&&((s1.Length==3)||(s1.Length==5)))
+							if ((_k2==(dsLawfeeAndTaxItem.Tables[0].Rows.Count-1))&&((kind.Length==3)||(kind.Length==5)))
 							{
 								sbXML.Append("</LawfeeAndTaxItem>");
-								if (s1.Length==5)
+								if (kind.Length==5)
 								{
 									sbXML.Append("</LawfeeAndTaxItem>");
 								}
