@@ -134,16 +134,16 @@ namespace EvlaLor
 
                 };
 
-                ArrayList cloumnList1 = new ArrayList();
+                ArrayList lowTableName = new ArrayList();
                 for (int z = 0; z < tabnames2.Length; z++)
                 {
-                    cloumnList1.Add(tabnames2[z].ToLower());
+                    lowTableName.Add(tabnames2[z].ToLower());
                 }
 
-                ArrayList cloumnList2 = new ArrayList();
+                ArrayList lowParentTable = new ArrayList();
                 for (int z = 0; z < tabridnames.Length; z++)
                 {
-                    cloumnList2.Add(tabridnames[z].ToLower());
+                    lowParentTable.Add(tabridnames[z].ToLower());
                 }
 
 
@@ -159,7 +159,7 @@ namespace EvlaLor
                         for (int ii = 0; ii < cc; ii++)
                         {
                             blist.Add(tb.Columns[ii].ColumnName);
-                            if (!(cloumnList1.Contains(tb.Columns[ii].ColumnName.ToLower()) || cloumnList2.Contains(tb.Columns[ii].ColumnName.ToLower())))
+                            if (!(lowTableName.Contains(tb.Columns[ii].ColumnName.ToLower()) || lowParentTable.Contains(tb.Columns[ii].ColumnName.ToLower())))
                             {
                                 alist.Add(tb.Columns[ii].ColumnName);
                             }
@@ -314,12 +314,12 @@ namespace EvlaLor
 
                             if (tabnames[i] == "JobList")
                             {
-                                string summaryItemList_Id = "0";
+                                string jobList_Id = "0";
                                 if (blist.Contains("JobList_Id"))
                                 {
-                                    summaryItemList_Id = tb.Rows[rr]["JobList_Id"].ToString();
+                                    jobList_Id = tb.Rows[rr]["JobList_Id"].ToString();
                                 }
-                                sql2 = sql2 + summaryItemList_Id.Replace("'", "''") + "')";
+                                sql2 = sql2 + jobList_Id.Replace("'", "''") + "')";
                             }
 
                             if (tabnames[i] == "SummaryItem")
@@ -330,42 +330,42 @@ namespace EvlaLor
 
                             if (tabnames[i] == "LawfeeAndTaxItem")
                             {
-                                string summaryItemList_Id = "0";
+                                string lawfeeAndTaxItemList_Id = "0";
                                 try
                                 {
-                                    summaryItemList_Id = tb.Rows[rr].GetParentRow("LawfeeAndTaxTable_LawfeeAndTaxItem")["JobList_Id"].ToString();
+                                    lawfeeAndTaxItemList_Id = tb.Rows[rr].GetParentRow("LawfeeAndTaxTable_LawfeeAndTaxItem")["JobList_Id"].ToString();
 
                                 }
                                 catch (Exception)
                                 {
                                     try
                                     {
-                                        summaryItemList_Id = tb.Rows[rr].GetParentRow("LawfeeAndTaxItem_LawfeeAndTaxItem").GetParentRow("LawfeeAndTaxTable_LawfeeAndTaxItem")["JobList_Id"].ToString();
+                                        lawfeeAndTaxItemList_Id = tb.Rows[rr].GetParentRow("LawfeeAndTaxItem_LawfeeAndTaxItem").GetParentRow("LawfeeAndTaxTable_LawfeeAndTaxItem")["JobList_Id"].ToString();
 
                                     }
                                     catch (Exception)
                                     {
                                         try
                                         {
-                                            summaryItemList_Id = tb.Rows[rr].GetParentRow("LawfeeAndTaxItem_LawfeeAndTaxItem").GetParentRow("LawfeeAndTaxItem_LawfeeAndTaxItem").GetParentRow("LawfeeAndTaxTable_LawfeeAndTaxItem")["JobList_Id"].ToString();
+                                            lawfeeAndTaxItemList_Id = tb.Rows[rr].GetParentRow("LawfeeAndTaxItem_LawfeeAndTaxItem").GetParentRow("LawfeeAndTaxItem_LawfeeAndTaxItem").GetParentRow("LawfeeAndTaxTable_LawfeeAndTaxItem")["JobList_Id"].ToString();
 
                                         }
                                         catch (Exception)
                                         {
                                             try
                                             {
-                                                summaryItemList_Id = tb.Rows[rr].GetParentRow("LawfeeAndTaxItem_LawfeeAndTaxItem").GetParentRow("LawfeeAndTaxItem_LawfeeAndTaxItem").GetParentRow("LawfeeAndTaxItem_LawfeeAndTaxItem").GetParentRow("LawfeeAndTaxTable_LawfeeAndTaxItem")["JobList_Id"].ToString();
+                                                lawfeeAndTaxItemList_Id = tb.Rows[rr].GetParentRow("LawfeeAndTaxItem_LawfeeAndTaxItem").GetParentRow("LawfeeAndTaxItem_LawfeeAndTaxItem").GetParentRow("LawfeeAndTaxItem_LawfeeAndTaxItem").GetParentRow("LawfeeAndTaxTable_LawfeeAndTaxItem")["JobList_Id"].ToString();
 
                                             }
                                             catch (Exception)
                                             {
-                                                summaryItemList_Id = tb.Rows[rr].GetParentRow("LawfeeAndTaxItem_LawfeeAndTaxItem").GetParentRow("LawfeeAndTaxItem_LawfeeAndTaxItem").GetParentRow("LawfeeAndTaxItem_LawfeeAndTaxItem").GetParentRow("LawfeeAndTaxItem_LawfeeAndTaxItem").GetParentRow("LawfeeAndTaxTable_LawfeeAndTaxItem")["JobList_Id"].ToString();
+                                                lawfeeAndTaxItemList_Id = tb.Rows[rr].GetParentRow("LawfeeAndTaxItem_LawfeeAndTaxItem").GetParentRow("LawfeeAndTaxItem_LawfeeAndTaxItem").GetParentRow("LawfeeAndTaxItem_LawfeeAndTaxItem").GetParentRow("LawfeeAndTaxItem_LawfeeAndTaxItem").GetParentRow("LawfeeAndTaxTable_LawfeeAndTaxItem")["JobList_Id"].ToString();
 
                                             }
                                         }
                                     }
                                 }
-                                sql2 = sql2 + summaryItemList_Id.Replace("'", "''") + "')";
+                                sql2 = sql2 + lawfeeAndTaxItemList_Id.Replace("'", "''") + "')";
                             }
 
                             if (tabnames[i] == "BQTitle")
