@@ -107,8 +107,8 @@ namespace EvlaLor
                 }
                 else
                 {
-                int jobno_cout = dsjbl.Tables[0].Rows.Count;
-                for (iii = 0; iii < jobno_cout; iii++)
+                int jobno_count = dsjbl.Tables[0].Rows.Count;
+                for (iii = 0; iii < jobno_count; iii++)
                 {
                 gc = dsjbl.Tables[0].Rows[iii]["gc"].ToString().Replace("'", "''");
 
