@@ -64,6 +64,24 @@ INSERT INTO LawfeeAndTaxItem (OrdCode, Name, CostKind, gc) VALUES ('1', '规费'
             }
         }
 
+        [Theory]
+        [InlineData("zb_mdb2xml")]
+        [InlineData("tb_mdb2xml")]
+        [InlineData("zb_mdb2xml_1")]
+        [InlineData("tb_mdb2xml_1")]
+        public void A_null_quantity_is_written_empty(string export)
+        {
+            using (TestDatabase db = new TestDatabase())
+            {
+                db.SeedBill();
+                db.Execute("UPDATE BQItem SET Quantity = NULL; UPDATE NormItem SET Quantity = NULL; UPDATE MeasureItem2 SET Quantity = NULL; UPDATE ResourceItem SET Quantity = NULL;");
+                Assert.Equal(1, TestDatabase.Call(export, db.Mdb, db.OutXml));
+                XDocument xml = XDocument.Load(db.OutXml);
+                Assert.Equal(8, xml.Descendants().Attributes("Quantity").Count());
+                Assert.All(xml.Descendants().Attributes("Quantity"), quantity => Assert.Equal("", quantity.Value));
+            }
+        }
+
         [Fact]
         public void Markup_characters_in_a_value_read_back_as_the_same_text()
         {

@@ -672,7 +672,7 @@ namespace EvlaLor
                             sb.Append("Specification=\"" + BaseClass.BaseCom.Filter(ds_ResourceItem.Tables[0].Rows[i4]["Specification"].ToString()) + "\" ");
                             sb.Append("Unit=\"" + BaseClass.BaseCom.Filter(ds_ResourceItem.Tables[0].Rows[i4]["Unit"].ToString()) + "\" ");
                             sb.Append("Rate=\"" + BaseClass.BaseCom.Filter(ds_ResourceItem.Tables[0].Rows[i4]["Rate"].ToString()) + "\" ");
-                            sb.Append("Quantity=\"" + decimal.Parse(BaseClass.BaseCom.Filter(ds_ResourceItem.Tables[0].Rows[i4]["Quantity"].ToString())).ToString("F",nfi) + "\" ");
+                            sb.Append("Quantity=\"" + (ds_ResourceItem.Tables[0].Rows[i4]["Quantity"].ToString() == "" ? "" : decimal.Parse(BaseClass.BaseCom.Filter(ds_ResourceItem.Tables[0].Rows[i4]["Quantity"].ToString())).ToString("F",nfi)) + "\" ");
                             sb.Append("Addup=\"" + BaseClass.BaseCom.Filter(ds_ResourceItem.Tables[0].Rows[i4]["Addup"].ToString()) + "\" ");
                             sb.Append("CostKind=\"" + BaseClass.BaseCom.Filter(ds_ResourceItem.Tables[0].Rows[i4]["CostKind"].ToString()) + "\" ");
                             if (ds_ResourceItem.Tables[0].Rows[i4]["MainMaterialFlag"].ToString() != "")

@@ -858,7 +858,7 @@ namespace EvlaLor
 							sbXML.Append("Specification=\"" + BaseClass.BaseCom.Filter(dsResourceItem.Tables[0].Rows[_k9]["Specification"].ToString()) + "\" ");				
 							sbXML.Append("Unit=\"" + BaseClass.BaseCom.Filter(dsResourceItem.Tables[0].Rows[_k9]["Unit"].ToString()) + "\" ");				
 							sbXML.Append("Rate=\"" + BaseClass.BaseCom.Filter(dsResourceItem.Tables[0].Rows[_k9]["Rate"].ToString()) + "\" ");	
-							sbXML.Append("Quantity=\"" + decimal.Parse(BaseClass.BaseCom.Filter(dsResourceItem.Tables[0].Rows[_k9]["Quantity"].ToString())).ToString("F", numInfo) + "\" ");				
+							sbXML.Append("Quantity=\"" + (dsResourceItem.Tables[0].Rows[_k9]["Quantity"].ToString() == "" ? "" : decimal.Parse(BaseClass.BaseCom.Filter(dsResourceItem.Tables[0].Rows[_k9]["Quantity"].ToString())).ToString("F", numInfo)) + "\" ");				
 							sbXML.Append("Addup=\"" + BaseClass.BaseCom.Filter(dsResourceItem.Tables[0].Rows[_k9]["Addup"].ToString()) + "\" ");	
 							sbXML.Append("CostKind=\"" + BaseClass.BaseCom.Filter(dsResourceItem.Tables[0].Rows[_k9]["CostKind"].ToString()) + "\" ");	
 							

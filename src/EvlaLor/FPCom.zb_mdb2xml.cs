@@ -169,7 +169,7 @@ namespace EvlaLor
                     xml.Append("Name=\"" + BaseClass.BaseCom.Filter(ds_bq.Tables[0].Rows[k]["Name"].ToString()) + "\" ");
                     xml.Append("AttrAndWork=\"" + BaseClass.BaseCom.Filter(ds_bq.Tables[0].Rows[k]["AttrAndWork"].ToString()) + "\" ");
                     xml.Append("Unit=\"" + BaseClass.BaseCom.Filter(ds_bq.Tables[0].Rows[k]["Unit"].ToString()) + "\" ");
-                    xml.Append("Quantity=\"" + decimal.Parse(BaseClass.BaseCom.Filter(ds_bq.Tables[0].Rows[k]["Quantity"].ToString())).ToString("F", nfi) + "\" ");
+                    xml.Append("Quantity=\"" + (ds_bq.Tables[0].Rows[k]["Quantity"].ToString() == "" ? "" : decimal.Parse(BaseClass.BaseCom.Filter(ds_bq.Tables[0].Rows[k]["Quantity"].ToString())).ToString("F", nfi)) + "\" ");
                     xml.Append("Rate=\"" + BaseClass.BaseCom.Filter(ds_bq.Tables[0].Rows[k]["Rate"].ToString()) + "\" ");
                     xml.Append("LaborRate=\"" + BaseClass.BaseCom.Filter(ds_bq.Tables[0].Rows[k]["LaborRate"].ToString()) + "\" ");
                     xml.Append("MaterialRate=\"" + BaseClass.BaseCom.Filter(ds_bq.Tables[0].Rows[k]["MaterialRate"].ToString()) + "\" ");
@@ -206,7 +206,7 @@ namespace EvlaLor
                         xml.Append("Code=\"" + BaseClass.BaseCom.Filter(ds_norm.Tables[0].Rows[kn]["Code"].ToString()) + "\" ");
                         xml.Append("Name=\"" + BaseClass.BaseCom.Filter(ds_norm.Tables[0].Rows[kn]["Name"].ToString()) + "\" ");
                         xml.Append("Unit=\"" + BaseClass.BaseCom.Filter(ds_norm.Tables[0].Rows[kn]["Unit"].ToString()) + "\" ");
-                        xml.Append("Quantity=\"" + decimal.Parse(BaseClass.BaseCom.Filter(ds_norm.Tables[0].Rows[kn]["Quantity"].ToString())).ToString("F", nfi) + "\" ");
+                        xml.Append("Quantity=\"" + (ds_norm.Tables[0].Rows[kn]["Quantity"].ToString() == "" ? "" : decimal.Parse(BaseClass.BaseCom.Filter(ds_norm.Tables[0].Rows[kn]["Quantity"].ToString())).ToString("F", nfi)) + "\" ");
                         xml.Append("Rate=\"" + BaseClass.BaseCom.Filter(ds_norm.Tables[0].Rows[kn]["Rate"].ToString()) + "\" ");
                         xml.Append("Total=\"" + BaseClass.BaseCom.Filter(ds_norm.Tables[0].Rows[kn]["Total"].ToString()) + "\" ");
                         xml.Append("LaborRate=\"" + BaseClass.BaseCom.Filter(ds_norm.Tables[0].Rows[kn]["LaborRate"].ToString()) + "\" ");
@@ -257,7 +257,7 @@ namespace EvlaLor
                         xml.Append("Name=\"" + BaseClass.BaseCom.Filter(ds_bq.Tables[0].Rows[iv]["Name"].ToString()) + "\" ");
                         xml.Append("AttrAndWork=\"" + BaseClass.BaseCom.Filter(ds_bq.Tables[0].Rows[iv]["AttrAndWork"].ToString()) + "\" ");
                         xml.Append("Unit=\"" + BaseClass.BaseCom.Filter(ds_bq.Tables[0].Rows[iv]["Unit"].ToString()) + "\" ");
-                        xml.Append("Quantity=\"" + decimal.Parse(BaseClass.BaseCom.Filter(ds_bq.Tables[0].Rows[iv]["Quantity"].ToString())).ToString("F", nfi) + "\" ");
+                        xml.Append("Quantity=\"" + (ds_bq.Tables[0].Rows[iv]["Quantity"].ToString() == "" ? "" : decimal.Parse(BaseClass.BaseCom.Filter(ds_bq.Tables[0].Rows[iv]["Quantity"].ToString())).ToString("F", nfi)) + "\" ");
                         xml.Append("Rate=\"" + BaseClass.BaseCom.Filter(ds_bq.Tables[0].Rows[iv]["Rate"].ToString()) + "\" ");
                         xml.Append("LaborRate=\"" + BaseClass.BaseCom.Filter(ds_bq.Tables[0].Rows[iv]["LaborRate"].ToString()) + "\" ");
                         xml.Append("MaterialRate=\"" + BaseClass.BaseCom.Filter(ds_bq.Tables[0].Rows[iv]["MaterialRate"].ToString()) + "\" ");
@@ -294,7 +294,7 @@ namespace EvlaLor
                             xml.Append("Code=\"" + BaseClass.BaseCom.Filter(ds_norm.Tables[0].Rows[iv3]["Code"].ToString()) + "\" ");
                             xml.Append("Name=\"" + BaseClass.BaseCom.Filter(ds_norm.Tables[0].Rows[iv3]["Name"].ToString()) + "\" ");
                             xml.Append("Unit=\"" + BaseClass.BaseCom.Filter(ds_norm.Tables[0].Rows[iv3]["Unit"].ToString()) + "\" ");
-                            xml.Append("Quantity=\"" + decimal.Parse(BaseClass.BaseCom.Filter(ds_norm.Tables[0].Rows[iv3]["Quantity"].ToString())).ToString("F", nfi) + "\" ");
+                            xml.Append("Quantity=\"" + (ds_norm.Tables[0].Rows[iv3]["Quantity"].ToString() == "" ? "" : decimal.Parse(BaseClass.BaseCom.Filter(ds_norm.Tables[0].Rows[iv3]["Quantity"].ToString())).ToString("F", nfi)) + "\" ");
                             xml.Append("Rate=\"" + BaseClass.BaseCom.Filter(ds_norm.Tables[0].Rows[iv3]["Rate"].ToString()) + "\" ");
                             xml.Append("Total=\"" + BaseClass.BaseCom.Filter(ds_norm.Tables[0].Rows[iv3]["Total"].ToString()) + "\" ");
                             xml.Append("LaborRate=\"" + BaseClass.BaseCom.Filter(ds_norm.Tables[0].Rows[iv3]["LaborRate"].ToString()) + "\" ");
@@ -357,7 +357,7 @@ namespace EvlaLor
                     xml.Append("OrdCode=\"" + BaseClass.BaseCom.Filter(ds_mei.Tables[0].Rows[ip1]["OrdCode"].ToString()) + "\" ");
                     xml.Append("Name=\"" + BaseClass.BaseCom.Filter(ds_mei.Tables[0].Rows[ip1]["Name"].ToString()) + "\" ");
                     xml.Append("Unit=\"" + BaseClass.BaseCom.Filter(ds_mei.Tables[0].Rows[ip1]["Unit"].ToString()) + "\" ");
-                    xml.Append("Quantity=\"" + decimal.Parse(BaseClass.BaseCom.Filter(ds_mei.Tables[0].Rows[ip1]["Quantity"].ToString())).ToString("F", nfi) + "\" ");
+                    xml.Append("Quantity=\"" + (ds_mei.Tables[0].Rows[ip1]["Quantity"].ToString() == "" ? "" : decimal.Parse(BaseClass.BaseCom.Filter(ds_mei.Tables[0].Rows[ip1]["Quantity"].ToString())).ToString("F", nfi)) + "\" ");
                     xml.Append("Rate=\"" + BaseClass.BaseCom.Filter(ds_mei.Tables[0].Rows[ip1]["Rate"].ToString()) + "\" ");
                     xml.Append("Total=\"" + BaseClass.BaseCom.Filter(ds_mei.Tables[0].Rows[ip1]["Total"].ToString()) + "\" ");
                     xml.Append("LaborRate=\"" + BaseClass.BaseCom.Filter(ds_mei.Tables[0].Rows[ip1]["LaborRate"].ToString()) + "\" ");
@@ -379,7 +379,7 @@ namespace EvlaLor
                         xml.Append("Code=\"" + BaseClass.BaseCom.Filter(ds_norm.Tables[0].Rows[m]["Code"].ToString()) + "\" ");
                         xml.Append("Name=\"" + BaseClass.BaseCom.Filter(ds_norm.Tables[0].Rows[m]["Name"].ToString()) + "\" ");
                         xml.Append("Unit=\"" + BaseClass.BaseCom.Filter(ds_norm.Tables[0].Rows[m]["Unit"].ToString()) + "\" ");
-                        xml.Append("Quantity=\"" + decimal.Parse(BaseClass.BaseCom.Filter(ds_norm.Tables[0].Rows[m]["Quantity"].ToString())).ToString("F", nfi) + "\" ");
+                        xml.Append("Quantity=\"" + (ds_norm.Tables[0].Rows[m]["Quantity"].ToString() == "" ? "" : decimal.Parse(BaseClass.BaseCom.Filter(ds_norm.Tables[0].Rows[m]["Quantity"].ToString())).ToString("F", nfi)) + "\" ");
                         xml.Append("Rate=\"" + BaseClass.BaseCom.Filter(ds_norm.Tables[0].Rows[m]["Rate"].ToString()) + "\" ");
                         xml.Append("Total=\"" + BaseClass.BaseCom.Filter(ds_norm.Tables[0].Rows[m]["Total"].ToString()) + "\" ");
                         xml.Append("LaborRate=\"" + BaseClass.BaseCom.Filter(ds_norm.Tables[0].Rows[m]["LaborRate"].ToString()) + "\" ");
@@ -442,7 +442,7 @@ namespace EvlaLor
                         xml.Append("OrdCode=\"" + BaseClass.BaseCom.Filter(ds_mei.Tables[0].Rows[ip]["OrdCode"].ToString()) + "\" ");
                         xml.Append("Name=\"" + BaseClass.BaseCom.Filter(ds_mei.Tables[0].Rows[ip]["Name"].ToString()) + "\" ");
                         xml.Append("Unit=\"" + BaseClass.BaseCom.Filter(ds_mei.Tables[0].Rows[ip]["Unit"].ToString()) + "\" ");
-                        xml.Append("Quantity=\"" + decimal.Parse(BaseClass.BaseCom.Filter(ds_mei.Tables[0].Rows[ip]["Quantity"].ToString())).ToString("F", nfi) + "\" ");
+                        xml.Append("Quantity=\"" + (ds_mei.Tables[0].Rows[ip]["Quantity"].ToString() == "" ? "" : decimal.Parse(BaseClass.BaseCom.Filter(ds_mei.Tables[0].Rows[ip]["Quantity"].ToString())).ToString("F", nfi)) + "\" ");
                         xml.Append("Rate=\"" + BaseClass.BaseCom.Filter(ds_mei.Tables[0].Rows[ip]["Rate"].ToString()) + "\" ");
                         xml.Append("Total=\"" + BaseClass.BaseCom.Filter(ds_mei.Tables[0].Rows[ip]["Total"].ToString()) + "\" ");
                         xml.Append("LaborRate=\"" + BaseClass.BaseCom.Filter(ds_mei.Tables[0].Rows[ip]["LaborRate"].ToString()) + "\" ");
@@ -464,7 +464,7 @@ namespace EvlaLor
                             xml.Append("Code=\"" + BaseClass.BaseCom.Filter(ds_norm.Tables[0].Rows[m1]["Code"].ToString()) + "\" ");
                             xml.Append("Name=\"" + BaseClass.BaseCom.Filter(ds_norm.Tables[0].Rows[m1]["Name"].ToString()) + "\" ");
                             xml.Append("Unit=\"" + BaseClass.BaseCom.Filter(ds_norm.Tables[0].Rows[m1]["Unit"].ToString()) + "\" ");
-                            xml.Append("Quantity=\"" + decimal.Parse(BaseClass.BaseCom.Filter(ds_norm.Tables[0].Rows[m1]["Quantity"].ToString())).ToString("F", nfi) + "\" ");
+                            xml.Append("Quantity=\"" + (ds_norm.Tables[0].Rows[m1]["Quantity"].ToString() == "" ? "" : decimal.Parse(BaseClass.BaseCom.Filter(ds_norm.Tables[0].Rows[m1]["Quantity"].ToString())).ToString("F", nfi)) + "\" ");
                             xml.Append("Rate=\"" + BaseClass.BaseCom.Filter(ds_norm.Tables[0].Rows[m1]["Rate"].ToString()) + "\" ");
                             xml.Append("Total=\"" + BaseClass.BaseCom.Filter(ds_norm.Tables[0].Rows[m1]["Total"].ToString()) + "\" ");
                             xml.Append("LaborRate=\"" + BaseClass.BaseCom.Filter(ds_norm.Tables[0].Rows[m1]["LaborRate"].ToString()) + "\" ");
@@ -613,7 +613,7 @@ namespace EvlaLor
                     xml.Append("Specification=\"" + BaseClass.BaseCom.Filter(ds_rs.Tables[0].Rows[jjn]["Specification"].ToString()) + "\" ");
                     xml.Append("Unit=\"" + BaseClass.BaseCom.Filter(ds_rs.Tables[0].Rows[jjn]["Unit"].ToString()) + "\" ");
                     xml.Append("Rate=\"" + BaseClass.BaseCom.Filter(ds_rs.Tables[0].Rows[jjn]["Rate"].ToString()) + "\" ");
-                    xml.Append("Quantity=\"" + decimal.Parse(BaseClass.BaseCom.Filter(ds_rs.Tables[0].Rows[jjn]["Quantity"].ToString())).ToString("F", nfi) + "\" ");
+                    xml.Append("Quantity=\"" + (ds_rs.Tables[0].Rows[jjn]["Quantity"].ToString() == "" ? "" : decimal.Parse(BaseClass.BaseCom.Filter(ds_rs.Tables[0].Rows[jjn]["Quantity"].ToString())).ToString("F", nfi)) + "\" ");
                     xml.Append("Addup=\"" + BaseClass.BaseCom.Filter(ds_rs.Tables[0].Rows[jjn]["Addup"].ToString()) + "\" ");
                     xml.Append("CostKind=\"" + BaseClass.BaseCom.Filter(ds_rs.Tables[0].Rows[jjn]["CostKind"].ToString()) + "\" ");
                     if (ds_rs.Tables[0].Rows[jjn]["MainMaterialFlag"].ToString() != "")

@@ -202,8 +202,8 @@ namespace EvlaLor
             {
                 xml.Append("<ResourceItem ");
                 AppendAttributes(xml, item, "ResourceID", "Code", "Name", "Specification", "Unit", "Rate");
-                decimal quantity = decimal.Parse(BaseCom.Filter(item["Quantity"].ToString()));
-                xml.Append("Quantity=\"" + quantity.ToString("F", quantityFormat) + "\" ");
+                string quantity = item["Quantity"].ToString() == "" ? "" : decimal.Parse(BaseCom.Filter(item["Quantity"].ToString())).ToString("F", quantityFormat);
+                xml.Append("Quantity=\"" + quantity + "\" ");
                 AppendAttributes(xml, item, "Addup", "CostKind");
                 AppendFlag(xml, item, "MainMaterialFlag");
                 AppendAttributes(xml, item, "Remark", "ProducingArea", "Supplier", "Provider");
